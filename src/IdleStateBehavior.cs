@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Idle state: only caches the controller reference and does nothing per frame.
+/// </summary>
+public class IdleStateBehavior : StateMachineBehaviour
+{
+    CharacterController characterController;
+
+    // OnStateEnter is called before OnStateEnter is called on any state inside this state machine
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        // Looked up on the animator's GameObject only the first time this state is entered.
+        if (characterController == null)
+        {
+            // cache reference
+            characterController = animator.GetComponent<CharacterController>();
+        }
+    }
+
+    // OnStateUpdate is called before OnStateUpdate is called on any state inside this state machine
+    override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        
+    }
+}
