@@ -51,6 +51,7 @@ public class MonitorManager : MonoBehaviour
 
     public void ChangePlatformDelta(Vector2 delta)
     {
+        platfromParent.transform.position += (Vector3)delta;
     }
 
     void Update()
