@@ -391,11 +391,12 @@ public class DesktopPetHost
         return platform;
     }
 
-    static GameObject Trigger(string tag, Transform skin, Vector2 localPosition, Vector2 size)
+    /// <summary>A part at the skin's origin, so that its local space is the skeleton's, as the bones need.</summary>
+    static GameObject Trigger(string tag, Transform skin, Vector2 offset, Vector2 size)
     {
         var part = Child(new GameObject(tag) { tag = tag }, skin);
-        part.transform.localPosition = localPosition;
         var box = part.AddComponent<BoxCollider2D>();
+        box.offset = offset;
         box.size = size;
         box.isTrigger = true;
         return part;
