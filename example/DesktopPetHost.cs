@@ -140,8 +140,9 @@ public class DesktopPetHost
         {
             var item = Rect("Roster Item " + (i + 1), content.transform, new Vector2(130f, 760f - i * 220f), new Vector2(240f, 200f), new Vector2(0.5f, 0.5f));
             var preview = Rect("Preview", Rect("Mask", Rect("Frame", item.transform).transform).transform);
-            preview.AddComponent<SkeletonGraphic>().skeletonDataAsset = inGameAsset;
-            item.AddComponent<SetRandomAnimation>();
+            var graphic = preview.AddComponent<SkeletonGraphic>();
+            graphic.skeletonDataAsset = inGameAsset;
+            item.AddComponent<SetRandomAnimation>().skeletonGraphic = graphic;
             item.AddComponent<DragToSummon>();
             rosterItems.Add(item);
         }
@@ -155,7 +156,9 @@ public class DesktopPetHost
         var menu = root.AddComponent<CharacterContextMenu>();
         for (int i = 0; i < skinNames.Length; i++)
         {
-            BuildSkin(skinNames[i], root.transform).SetActive(i == 0);
+            GameObject skin = BuildSkin(skinNames[i], root.transform);
+            skin.SetActive(i == 0);
+            if (i == 0) menu.activeSkin = skin;
         }
         var panel = Rect("Context Menu", root.transform, Vector2.zero, new Vector2(300f, 160f), new Vector2(0f, 1f));
         menu.contextMenuPanel = panel;
@@ -170,10 +173,12 @@ public class DesktopPetHost
     {
         var skin = Child(new GameObject(skinName) { tag = "Player" }, root);
         skin.transform.localScale = Vector3.one * 0.4f;
+        var skeletons = new List<SkeletonAnimation>();
         foreach (var (childName, asset) in new[] { ("Standing", standingAsset), ("InGame", inGameAsset) })
         {
             var part = Child(new GameObject(childName), skin.transform);
-            part.AddComponent<SkeletonAnimation>().skeletonDataAsset = asset;
+            skeletons.Add(part.AddComponent<SkeletonAnimation>());
+            skeletons[skeletons.Count - 1].skeletonDataAsset = asset;
             part.AddComponent<MeshRenderer>();
         }
         var ball = Trigger("Ball", skin.transform, new Vector2(-0.7f, 0.1f), new Vector2(0.4f, 0.4f));
@@ -183,6 +188,9 @@ public class DesktopPetHost
         skin.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.6f);
 
         var manager = skin.AddComponent<CharacterManager>();
+        manager.audioSource = root.GetComponent<AudioSource>();
+        Set(manager, "skeletonAnimationStanding", skeletons[0]);
+        Set(manager, "skeletonAnimationInGame", skeletons[1]);
         manager.ballRoot = ball;
         manager.patRoot = pat;
         Set(manager, "ball", ball);
