@@ -93,7 +93,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((field.Attributes & (FieldAttributes.NotSerialized | FieldAttributes.InitOnly)) != 0) continue;
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (!field.IsPublic && !field.IsDefined(typeof(SerializeField)) && type.Assembly != typeof(Object).Assembly) continue;
                     field.SetValue(target, MapValue(field.GetValue(source), map));
                 }
