@@ -61,11 +61,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public static GameObject Instantiate(GameObject original)
-        {
-            return Instantiate(original, original.transform.position, original.transform.rotation, null);
-        }
-
         static GameObject CloneTree(GameObject original, Dictionary<Object, Object> map)
         {
             var copy = original.transform is RectTransform ? new GameObject(original.name, typeof(RectTransform)) : new GameObject(original.name);
@@ -125,8 +120,6 @@ namespace UnityEngine
         [NonSerialized] internal bool active = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] componentTypes)
         {
             this.name = name;
@@ -142,7 +135,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -217,7 +209,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

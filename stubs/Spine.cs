@@ -54,7 +54,6 @@ namespace Spine
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-        public bool Loop { get; internal set; }
     }
 
     public class AnimationState
@@ -69,7 +68,7 @@ namespace Spine
         {
             Animation animation = data.FindAnimation(animationName);
             if (animation == null) throw new ArgumentException("Animation not found: " + animationName, nameof(animationName));
-            var entry = new TrackEntry { Animation = animation, Loop = loop };
+            var entry = new TrackEntry { Animation = animation };
             tracks[trackIndex] = entry;
             return entry;
         }
