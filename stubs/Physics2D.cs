@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics, a plain step and no more: gravity on dynamic bodies, boxes
-// pushed out of static colliders, contact messages, a spin that dies down, fixed and distance
-// joints, and the point and ray queries that src/ makes. Boxes are axis-aligned.
+// pushed out of static colliders with friction on the ones they rest on, contact messages, a spin
+// that dies down, fixed and distance joints, and the point and ray queries that src/ makes. Boxes
+// are axis-aligned.
 using System;
 using System.Collections.Generic;
 
@@ -125,6 +126,7 @@ namespace UnityEngine
         const float Gravity = -9.81f;
         const float AngularDrag = 3f;
         const float ContactSlop = 0.01f;
+        const float Friction = 0.4f;
 
         /// <summary>With a zero direction: every enabled collider that contains the point, triggers too.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
@@ -245,8 +247,11 @@ namespace UnityEngine
                         }
                         else
                         {
-                            body.position += new Vector2(0f, aMin.y + aMax.y < bMin.y + bMax.y ? -overlapY : overlapY);
+                            bool above = aMin.y + aMax.y >= bMin.y + bMax.y;
+                            body.position += new Vector2(0f, above ? overlapY : -overlapY);
                             velocity.y = 0f;
+                            // A body resting on the box loses horizontal speed to friction, down to zero.
+                            if (above) velocity.x = MathF.Sign(velocity.x) * MathF.Max(0f, MathF.Abs(velocity.x) + Friction * Gravity * Time.fixedDeltaTime);
                         }
                         body.velocity = velocity;
                     }

@@ -21,7 +21,7 @@ public class PetLifeTests : PetTest
     }
 
     [Fact]
-    public void WanderingWalksAlongTheFloorAndTurnsBackAtAWall()
+    public void WanderingWalksAlongTheFloorTurnsBackAtAWallAndStandsStillOnceItStops()
     {
         Summon();
         float start = Position().x;
@@ -40,6 +40,14 @@ public class PetLifeTests : PetTest
         Assert.Equal(State.Wandering, StateOf());
         Assert.InRange(farthest, 9.35f, 9.41f);
         Assert.InRange(Position().y, -4.9f, -4.85f);
+
+        // Idle leaves the walking speed on the body, as the wandering's own pick does; friction stops it.
+        Manager().ChangeState(State.Idle, true, true);
+        Do("wait 60");
+        float stopped = Position().x;
+        Do("wait 60");
+        Assert.Equal(State.Idle, StateOf());
+        Assert.Equal(stopped, Position().x, 3);
     }
 
     [Fact]
