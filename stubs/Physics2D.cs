@@ -1,7 +1,7 @@
 // Stand-in for Unity's 2D physics, a plain step and no more: gravity on dynamic bodies, boxes
 // pushed out of static colliders with friction on the ones they rest on, contact messages, a spin
-// that dies down, fixed and distance joints, and the point and ray queries that src/ makes. Boxes
-// are axis-aligned.
+// that dies down, distance joints and fixed joints that break past their force, and the point and
+// ray queries that src/ makes. Boxes are axis-aligned.
 using System;
 using System.Collections.Generic;
 
@@ -86,7 +86,7 @@ namespace UnityEngine
     public class Joint2D : Behaviour
     {
         public Rigidbody2D connectedBody;
-        /// <summary>Only stored.</summary>
+        /// <summary>A fixed joint is destroyed when holding its body takes more force than this.</summary>
         public float breakForce = float.PositiveInfinity;
         /// <summary>Only stored.</summary>
         public float breakTorque = float.PositiveInfinity;
@@ -203,6 +203,12 @@ namespace UnityEngine
                 {
                     if (c is FixedJoint2D joint && joint.enabled && joint.connectedBody != null)
                     {
+                        // The force that holds a body of mass 1 where it was: the step's move over dt².
+                        if ((body.position - start).magnitude / (dt * dt) > joint.breakForce)
+                        {
+                            Object.Destroy(joint);
+                            continue;
+                        }
                         body.position = start;
                         body.rotation = startAngle;
                         body.velocity = Vector2.zero;

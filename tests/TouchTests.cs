@@ -11,7 +11,7 @@ public class TouchTests : PetTest
     static Vector2 Of(Spine.Bone bone) { return new Vector2(bone.X, bone.Y); }
 
     [Fact]
-    public void PullingTheBallStretchesItWithinItsLimitAndReleaseDropsThePet()
+    public void PullingTheBallStretchesItAHardPullLiftsThePetAndReleaseDropsIt()
     {
         Summon();
         PointAt(Part("Ball"));
@@ -24,8 +24,17 @@ public class TouchTests : PetTest
 
         PointAt(Part("Ball") + new Vector2(-0.1f, 0f));
         Assert.Equal(0f, Vector2.Distance(Of(Bone("Character_Ball_Move")), BallRest + new Vector2(-0.25f, 0f)), 3);
+        // Under 1 unit the fixed joint holds the body on the floor; at 3 units it breaks.
+        Vector2 standing = Position();
+        PointAt(Part("Ball") + new Vector2(0f, 0.9f));
+        Do("wait 10");
+        Assert.Equal(standing, Position());
+        Assert.NotNull(Skin().GetComponent<FixedJoint2D>());
         PointAt(Part("Ball") + new Vector2(0f, 3f));
         Assert.Equal(0.5f, Vector2.Distance(Of(Bone("Character_Ball_Move")), BallRest + Vector2.left * 0.5f), 3);
+        Do("wait 1");
+        Assert.Null(Skin().GetComponent<FixedJoint2D>());
+        Assert.True(Position().y > standing.y + 2f, "hangs from the pointer");
 
         Do("release 0");
         Assert.Equal(State.BallEnd, StateOf());
@@ -38,6 +47,7 @@ public class TouchTests : PetTest
         int frames = RunUntil(() => StateOf() == State.Falling, 200);
         Assert.InRange(frames, 70, 76);
         RunUntil(() => StateOf() == State.Idle);
+        Assert.InRange(Position().y, -4.9f, -4.85f);
     }
 
     [Fact]
