@@ -381,8 +381,7 @@ public class DesktopPetHost
 
     static GameObject Rect(string name, Transform parent, Vector2 localPosition, Vector2 size, Vector2 pivot)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent);
+        var go = Child(new GameObject(name, typeof(RectTransform)), parent);
         go.transform.localPosition = localPosition;
         var rect = (RectTransform)go.transform;
         rect.sizeDelta = size;
