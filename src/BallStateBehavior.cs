@@ -40,7 +40,8 @@ public class BallStateBehavior : StateMachineBehaviour
         // OnStateUpdate.
         mouseAnchorRb.isKinematic = true;
 
-        if(animator.GetComponent<DistanceJoint2D>() == null)
+        distanceJoint = animator.GetComponent<DistanceJoint2D>();
+        if(distanceJoint == null)
         {
             distanceJoint = animator.gameObject.AddComponent<DistanceJoint2D>();
         }
@@ -61,7 +62,8 @@ public class BallStateBehavior : StateMachineBehaviour
             }
             characterController.platformStandingOn.GetComponent<Rigidbody2D>().isKinematic = true;
 
-            if (animator.GetComponent<FixedJoint2D>() == null)
+            fixedJoint = animator.GetComponent<FixedJoint2D>();
+            if (fixedJoint == null)
             {
                 fixedJoint = animator.gameObject.AddComponent<FixedJoint2D>();
             }

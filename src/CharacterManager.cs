@@ -626,7 +626,8 @@ public class CharacterManager : MonoBehaviour
         mouseAnchorRb.isKinematic = true;
 
         // Distance Joint 설정
-        if (gameObject.GetComponent<DistanceJoint2D>() == null)
+        distanceJoint = gameObject.GetComponent<DistanceJoint2D>();
+        if (distanceJoint == null)
         {
             distanceJoint = gameObject.AddComponent<DistanceJoint2D>();
         }
@@ -650,7 +651,8 @@ public class CharacterManager : MonoBehaviour
             // pointer.
             platformStandingOn.GetComponent<Rigidbody2D>().isKinematic = true;
 
-            if (gameObject.GetComponent<FixedJoint2D>() == null)
+            fixedJoint = gameObject.GetComponent<FixedJoint2D>();
+            if (fixedJoint == null)
             {
                 fixedJoint = gameObject.AddComponent<FixedJoint2D>();
             }

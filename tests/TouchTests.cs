@@ -51,6 +51,24 @@ public class TouchTests : PetTest
     }
 
     [Fact]
+    public void APetThatAlreadyHasItsJointsIsHeldByThemWhenTheBallIsPulled()
+    {
+        Summon();
+        var tether = Skin().AddComponent<DistanceJoint2D>();
+        var pin = Skin().AddComponent<FixedJoint2D>();
+        PointAt(Part("Ball"));
+
+        string log = Console(() => Do("press 0"));
+
+        Assert.DoesNotContain("error", log);
+        Assert.Equal("ballSFX", LastSound());
+        Assert.Equal("Mouse Anchor", tether.connectedBody.name);
+        Assert.Equal(0.5f * 0.4f, tether.distance, 4);
+        Assert.Equal(host.floor, pin.connectedBody.gameObject);
+        Assert.Equal(10000f * 0.4f, pin.breakForce, 2);
+    }
+
+    [Fact]
     public void AQuickClickOnTheHeadSmashesThenTheSmashEndsInIdle()
     {
         Summon();
