@@ -341,9 +341,9 @@ public class AnimatorCharacterController : MonoBehaviour
             ChangeState(CharacterState.Falling);
         }
 
-        // Waits for the current voice clip plus 3 s; this reads audioSource.clip, which PlaySFX
-        // sets to null, so a state entered only with a sound effect has no clip here.
-        if (currentTime > audioSource.clip.length + 3f)
+        // Waits for the current voice clip plus 3 s; PlaySFX sets audioSource.clip to null, so a
+        // state entered only with a sound effect waits 3 s.
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
             // Roll split: under 0.1 walk to mouse, 0.1 to 0.2 wander, 0.2 to 0.3 eat, 0.3 to 0.5
@@ -413,7 +413,7 @@ public class AnimatorCharacterController : MonoBehaviour
             }
         }
 
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
             var randomValue = Random.Range(0f, 1f);
@@ -476,7 +476,7 @@ public class AnimatorCharacterController : MonoBehaviour
             ChangeState(CharacterState.Falling);
         }
 
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
             var randomValue = Random.Range(0f, 1f);
@@ -537,7 +537,7 @@ public class AnimatorCharacterController : MonoBehaviour
 
     private void UpdateEatState()
     {
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
             var randomValue = Random.Range(0f, 1f);
@@ -615,7 +615,7 @@ public class AnimatorCharacterController : MonoBehaviour
         // The bone is put back every frame, undoing the drag left by Pat.
         skeletonAnimationStanding.skeleton.FindBone("Character_Pat")
             .SetLocalPosition(initialPatLocalPosition);
-        if (currentTime > audioSource.clip.length + 1f)
+        if (currentTime > ClipLength() + 1f)
         {
             ChangeState(CharacterState.Idle);
         }
@@ -631,7 +631,7 @@ public class AnimatorCharacterController : MonoBehaviour
 
     private void UpdateSmashEndState()
     {
-        if (currentTime > audioSource.clip.length + 1f)
+        if (currentTime > ClipLength() + 1f)
         {
             ChangeState(CharacterState.Idle);
         }
@@ -711,6 +711,15 @@ public class AnimatorCharacterController : MonoBehaviour
             audioSource.clip = audioClips[randomIndex];
             audioSource.Play();
         }
+    }
+
+    /// <summary>
+    /// The length of the source's clip, or 0 when it has none: PlaySFX clears it, and a source may
+    /// start without one.
+    /// </summary>
+    private float ClipLength()
+    {
+        return audioSource.clip != null ? audioSource.clip.length : 0f;
     }
 
     private void PlaySFX(AudioClip audioClip)

@@ -27,8 +27,9 @@ public class BallEndStateBehavior : StateMachineBehaviour
         characterController.skeletonAnimationStanding.skeleton.FindBone("Character_Ball_Move")
             .SetLocalPosition(characterController.initialBallLocalPosition);
         
-        // After the current voice clip plus 1 s, jumps the animator to its Falling state.
-        if (currentTime > characterController.audioSource.clip.length + 1f)
+        // After the current voice clip (none counts as 0 s) plus 1 s, jumps the animator to its
+        // Falling state.
+        if (currentTime > (characterController.audioSource.clip != null ? characterController.audioSource.clip.length : 0f) + 1f)
         {
             animator.Play("Falling");
         }

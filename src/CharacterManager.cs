@@ -371,7 +371,7 @@ public class CharacterManager : MonoBehaviour
         // The next pick waits for the current clip's length plus 3 s. With rand in [0,1): under
         // 0.1 goes to MoveTowardMouse, 0.1–0.2 to Wandering, 0.2–0.3 to Eat, 0.3–0.5 restarts
         // Idle, and the remaining half leaves the state unchanged until the next check.
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
 
@@ -448,7 +448,7 @@ public class CharacterManager : MonoBehaviour
             }
         }
 
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
 
@@ -519,7 +519,7 @@ public class CharacterManager : MonoBehaviour
             ChangeState(CharacterState.Falling);
         }
 
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
 
@@ -586,7 +586,7 @@ public class CharacterManager : MonoBehaviour
 
     void UpdateEatState()
     {
-        if (currentTime > audioSource.clip.length + 3f)
+        if (currentTime > ClipLength() + 3f)
         {
             currentTime = 0f;
 
@@ -724,7 +724,7 @@ public class CharacterManager : MonoBehaviour
         // ends.
         skeletonAnimationStanding.skeleton.FindBone("Character_Ball_Move").SetLocalPosition(initialBallLocalPosition);
 
-        if (currentTime > audioSource.clip.length + 1f)
+        if (currentTime > ClipLength() + 1f)
         {
             ChangeState(CharacterState.Falling);
         }
@@ -778,7 +778,7 @@ public class CharacterManager : MonoBehaviour
     {
         skeletonAnimationStanding.skeleton.FindBone("Character_Pat").SetLocalPosition(initialPatLocalPosition);
 
-        if (currentTime > audioSource.clip.length + 1f)
+        if (currentTime > ClipLength() + 1f)
         {
             ChangeState(CharacterState.Idle);
         }
@@ -794,7 +794,7 @@ public class CharacterManager : MonoBehaviour
 
     void UpdateSmashEndState()
     {
-        if (currentTime > audioSource.clip.length + 1f)
+        if (currentTime > ClipLength() + 1f)
         {
             ChangeState(CharacterState.Idle);
         }
@@ -910,6 +910,15 @@ public class CharacterManager : MonoBehaviour
             audioSource.clip = audioClips[index];
             audioSource.Play();
         }
+    }
+
+    /// <summary>
+    /// The length of the source's clip, or 0 when it has none: PlaySFX clears it, and a source may
+    /// start without one.
+    /// </summary>
+    float ClipLength()
+    {
+        return audioSource.clip != null ? audioSource.clip.length : 0f;
     }
 
     void PlaySFX(AudioClip audioClip)

@@ -21,6 +21,24 @@ public class PetLifeTests : PetTest
     }
 
     [Fact]
+    public void APetRestoredOnTheFloorWithNoClipOnItsSourceStillPicksItsNextState()
+    {
+        host.prefabs[0].GetComponent<AudioSource>().clip = null;
+        PointAt(new Vector2(0f, -4.88f));
+
+        int frames = 0;
+        string log = Console(() =>
+        {
+            CharacterRosterManager.instance.AddNewCharacter("Momo", false);
+            frames = RunUntil(() => StateOf() != State.Idle || Character().GetComponent<AudioSource>().clip != null, 400);
+        });
+
+        Assert.DoesNotContain("error", log);
+        // No clip counts as none long: the pick comes after the three seconds alone.
+        Assert.InRange(frames, 150, 152);
+    }
+
+    [Fact]
     public void WanderingWalksAlongTheFloorTurnsBackAtAWallAndStandsStillOnceItStops()
     {
         Summon();
