@@ -14,6 +14,7 @@ public class BallStateBehavior : StateMachineBehaviour
     Rigidbody2D mouseAnchorRb;
     DistanceJoint2D distanceJoint;
     FixedJoint2D fixedJoint;
+    Rigidbody2D addedPlatformBody;
 
     [SerializeField]
     private float fixedJointBreakBaseForce = 10000f;
@@ -58,7 +59,7 @@ public class BallStateBehavior : StateMachineBehaviour
             // then made kinematic so the pin cannot drag the platform.
             if (characterController.platformStandingOn.GetComponent<Rigidbody2D>() == null)
             {
-                characterController.platformStandingOn.AddComponent<Rigidbody2D>();
+                addedPlatformBody = characterController.platformStandingOn.AddComponent<Rigidbody2D>();
             }
             characterController.platformStandingOn.GetComponent<Rigidbody2D>().isKinematic = true;
 
@@ -111,8 +112,9 @@ public class BallStateBehavior : StateMachineBehaviour
         if(fixedJoint != null)
         {
             Destroy(fixedJoint);
-            // Removes the platform's Rigidbody2D when the pin is released.
-            if(characterController.platformStandingOn != null) Destroy(characterController.platformStandingOn.GetComponent<Rigidbody2D>());
+            // Removes the Rigidbody2D that OnStateEnter added to the platform when the pin is
+            // released; a body the platform had of its own stays.
+            if(addedPlatformBody != null) Destroy(addedPlatformBody);
         }
     }
 }

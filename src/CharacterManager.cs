@@ -87,6 +87,7 @@ public class CharacterManager : MonoBehaviour
 
     [SerializeField] private GameObject platformStandingOn;
     private FixedJoint2D fixedJoint;
+    private Rigidbody2D addedPlatformBody;
 
     private TickleMouseTracker tickleMouseTracker;
 
@@ -644,7 +645,7 @@ public class CharacterManager : MonoBehaviour
         {
             if (platformStandingOn.GetComponent<Rigidbody2D>() == null)
             {
-                platformStandingOn.AddComponent<Rigidbody2D>();
+                addedPlatformBody = platformStandingOn.AddComponent<Rigidbody2D>();
             }
 
             // The platform body is made kinematic so the joint cannot drag the platform toward the
@@ -696,7 +697,7 @@ public class CharacterManager : MonoBehaviour
 
 
         // On release, the state changes before the joints are destroyed. The platform body added
-        // in FirstBallState is removed along with the fixed joint.
+        // in FirstBallState is removed along with the fixed joint; a platform's own body stays.
         if (Input.GetMouseButtonUp(0))
         {
             if (distanceJoint != null)
@@ -710,9 +711,9 @@ public class CharacterManager : MonoBehaviour
             if (fixedJoint != null)
             {
                 Destroy(fixedJoint);
-                if (platformStandingOn != null)
+                if (addedPlatformBody != null)
                 {
-                    Destroy(platformStandingOn.GetComponent<Rigidbody2D>());
+                    Destroy(addedPlatformBody);
                 }
             }
         }
@@ -990,9 +991,9 @@ public class CharacterManager : MonoBehaviour
         if (fixedJoint != null)
         {
             Destroy(fixedJoint);
-            if (platformStandingOn != null)
+            if (addedPlatformBody != null)
             {
-                Destroy(platformStandingOn.GetComponent<Rigidbody2D>());
+                Destroy(addedPlatformBody);
             }
         }
     }

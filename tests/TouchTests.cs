@@ -69,6 +69,24 @@ public class TouchTests : PetTest
     }
 
     [Fact]
+    public void AFloorWithABodyOfItsOwnKeepsItAfterAPullAndAfterF5()
+    {
+        Summon();
+        var own = host.floor.AddComponent<Rigidbody2D>();
+        own.isKinematic = true;
+
+        PointAt(Part("Ball"));
+        Do("press 0");
+        Assert.Equal(own, Skin().GetComponent<FixedJoint2D>().connectedBody);
+        Do("release 0", "wait 1");
+        Assert.Equal(own, host.floor.GetComponent<Rigidbody2D>());
+
+        RunUntil(() => StateOf() == State.Idle);
+        Do("key F5", "wait 1");
+        Assert.Equal(own, host.floor.GetComponent<Rigidbody2D>());
+    }
+
+    [Fact]
     public void AQuickClickOnTheHeadSmashesThenTheSmashEndsInIdle()
     {
         Summon();
