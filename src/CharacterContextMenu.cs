@@ -58,7 +58,7 @@ public class CharacterContextMenu : MonoBehaviour
             foreach (RaycastHit2D hit in hits)
             {
                 // The collider sits on a skin child, so its parent is this character root.
-                if (hit.collider != null && hit.collider.transform.parent.gameObject == this.gameObject)
+                if (hit.collider != null && hit.collider.transform.parent == transform)
                 {
                     ShowContextMenu();
                 }

@@ -110,6 +110,21 @@ public class RosterTests : PetTest
     }
 
     [Fact]
+    public void RightClickOverAColliderWithNoParentStillOpensThePetsMenu()
+    {
+        Summon();
+        var box = new GameObject("Box").AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.transform.position = Position();
+        PointAt(Position());
+
+        string log = Console(() => Do("press 1", "release 1"));
+
+        Assert.DoesNotContain("error", log);
+        Assert.True(Character().contextMenuPanel.activeSelf);
+    }
+
+    [Fact]
     public void ChoosingASkinShowsItWhereTheOldOneWasAndSavesIt()
     {
         Summon();
