@@ -619,6 +619,12 @@ public class CharacterManager : MonoBehaviour
     /// </summary>
     void FirstBallState()
     {
+        // A forced re-entry, as F5 makes while the ball is held, replaces the old anchor.
+        if (mouseAnchorRb != null)
+        {
+            Destroy(mouseAnchorRb.gameObject);
+        }
+
         GameObject mouseAnchor = new GameObject("Mouse Anchor");
         mouseAnchor.transform.SetParent(transform);
         mouseAnchor.transform.localPosition = initialBallLocalPosition;
