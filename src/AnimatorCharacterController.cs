@@ -399,9 +399,9 @@ public class AnimatorCharacterController : MonoBehaviour
         stuckCheckTimer -= Time.fixedDeltaTime;
         if (stuckCheckTimer <= 0)
         {
-            // Threshold is 0.1 times the fixed step, e.g. 0.1 × 0.02 = 0.002 units over a 0.5 s
-            // window, so only an almost motionless pet reverses direction.
-            if (Vector2.Distance(transform.position, lastPosition) < stuckDistanceThreshold * Time.fixedDeltaTime)
+            // A pet that moved less than 0.1 units over the 0.5 s window is stuck and reverses
+            // direction.
+            if (Vector2.Distance(transform.position, lastPosition) < stuckDistanceThreshold)
             {
                 wanderingDirection *= -1;
                 stuckCheckTimer = stuckCheckInterval; // 타이머 초기화

@@ -436,8 +436,8 @@ public class CharacterManager : MonoBehaviour
         if (stuckCheckTimer <= 0f)
         {
             // Every 0.5 s the character checks how far it moved. It reverses when it moved less
-            // than 0.1 × fixedDeltaTime, for example 0.002 units at a 0.02 step.
-            if (Vector2.Distance(transform.position, lastPosition) < stuckDistanceThreshold * Time.fixedDeltaTime)
+            // than 0.1 units.
+            if (Vector2.Distance(transform.position, lastPosition) < stuckDistanceThreshold)
             {
                 wanderingDirection *= -1f;
                 stuckCheckTimer = stuckCheckInterval;
