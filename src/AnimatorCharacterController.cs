@@ -459,14 +459,14 @@ public class AnimatorCharacterController : MonoBehaviour
             transform.localScale = new Vector3(1, 1, 1) * transform.localScale.z;
         }
 
-        // Within 1 unit of the pointer horizontally the pet stops and goes Idle; velocity below is
-        // then written as zero.
+        rb.freezeRotation = true;
+        // Within 1 unit of the pointer horizontally the pet stops and goes Idle, which unfreezes
+        // the rotation; velocity below is then written as zero.
         if (System.MathF.Abs(mousePosition.x - rb.position.x) < 1f)
         {
             directionToMouse.x = 0;
             ChangeState(CharacterState.Idle);
         }
-        rb.freezeRotation = true;
         rb.velocity = new Vector2(directionToMouse.x * 9f * transform.localScale.z, rb.velocity.y);
 
         var hit2d = Physics2D.Raycast(transform.position, Vector2.down, 1f);

@@ -497,14 +497,15 @@ public class CharacterManager : MonoBehaviour
             transform.localScale = new Vector3(1f, 1f, 1f) * PlayerPrefs.GetFloat("CharacterSize", 0.4f);
         }
 
-        // Within 1 unit of the pointer horizontally, it stops and returns to Idle.
+        rb.freezeRotation = true;
+
+        // Within 1 unit of the pointer horizontally, it stops and returns to Idle, which unfreezes
+        // the rotation again.
         if (Mathf.Abs(mousePosition.x - rb.position.x) < 1f)
         {
             direction.x = 0f;
             ChangeState(CharacterState.Idle);
         }
-
-        rb.freezeRotation = true;
 
         // Move the character toward the mouse
         Vector2 velocity = rb.velocity;
