@@ -521,9 +521,9 @@ public class AnimatorCharacterController : MonoBehaviour
     {
         var angle = 0f;
         var angleDelta = Mathf.DeltaAngle(transform.eulerAngles.z, angle);
-        // Torque is proportional to the remaining angle, e.g. 90 degrees × 35 × scale 1 × 0.02 =
-        // 63 per step, and shrinks as the pet nears upright.
-        rb.AddTorque(angleDelta * recoveryBaseTorque * gameObject.transform.localScale.z * Time.fixedDeltaTime);
+        // Torque is proportional to the remaining angle and to the frame's time, e.g. 90 degrees ×
+        // 35 × scale 1 × 0.02 = 63 in a 0.02 s frame, and shrinks as the pet nears upright.
+        rb.AddTorque(angleDelta * recoveryBaseTorque * gameObject.transform.localScale.z * Time.deltaTime);
 
         if (Mathf.Abs(angleDelta) < 2.5f)
         {

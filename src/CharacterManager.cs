@@ -572,9 +572,10 @@ public class CharacterManager : MonoBehaviour
 
         float angle = Mathf.DeltaAngle(transform.eulerAngles.z, targetAngle);
 
-        // Torque is proportional to the signed shortest angle in the range -180..180. For example,
-        // 30° × 35 × 0.4 × 0.02 = 8.4 per frame, pushing back toward upright.
-        rb.AddTorque(angle * recoveryBaseTorque * PlayerPrefs.GetFloat("CharacterSize", 0.4f) * Time.fixedDeltaTime);
+        // Torque is proportional to the signed shortest angle in the range -180..180 and to the
+        // frame's time, so it adds up the same at any frame rate. For example, 30° × 35 × 0.4 ×
+        // 0.02 = 8.4 in a 0.02 s frame, pushing back toward upright.
+        rb.AddTorque(angle * recoveryBaseTorque * PlayerPrefs.GetFloat("CharacterSize", 0.4f) * Time.deltaTime);
 
         if (Mathf.Abs(angle) < 2.5f)
         {
