@@ -816,9 +816,10 @@ public class CharacterManager : MonoBehaviour
 
     void UpdateTickle1State()
     {
-        // Tickle1 continues while its first clip's length has not passed or the button is held. It
-        // advances once the tracked distance exceeds 2000 × size, which is 800 at 0.4.
-        if (currentTime < tickle1Sounds[0].length || Input.GetMouseButton(0))
+        // Tickle1 continues while its first clip's length (0 s with none) has not passed or the
+        // button is held. It advances once the tracked distance exceeds 2000 × size, which is 800
+        // at 0.4.
+        if (currentTime < (tickle1Sounds.Count > 0 ? tickle1Sounds[0].length : 0f) || Input.GetMouseButton(0))
         {
             if (tickleMouseTracker.totalDistance > 2000f * PlayerPrefs.GetFloat("CharacterSize", 0.4f))
             {
@@ -833,8 +834,9 @@ public class CharacterManager : MonoBehaviour
 
     void UpdateTickle2State()
     {
-        // Tickle2 ends only after its first clip's length and once the button is released.
-        if (currentTime >= tickle2Sounds[0].length && !Input.GetMouseButton(0))
+        // Tickle2 ends only after its first clip's length (0 s with none) and once the button is
+        // released.
+        if (currentTime >= (tickle2Sounds.Count > 0 ? tickle2Sounds[0].length : 0f) && !Input.GetMouseButton(0))
         {
             ChangeState(CharacterState.TickleEnd);
         }

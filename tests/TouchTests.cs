@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using State = CharacterManager.CharacterState;
@@ -157,6 +159,32 @@ public class TouchTests : PetTest
         Do("release 0", "wait 1");
         Assert.Equal(State.TickleEnd, StateOf());
         Assert.InRange(RunUntil(() => StateOf() == State.Idle, 300), 198, 202);
+    }
+
+    [Fact]
+    public void APetWithNoTickleVoicesTicklesWhileHeldAndEndsOnRelease()
+    {
+        Summon();
+        foreach (string voices in new[] { "tickle1Sounds", "tickle2Sounds" })
+        {
+            ((List<AudioClip>)typeof(CharacterManager).GetField(voices, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Manager())).Clear();
+        }
+        Vector2 tickle = ToScreen(Part("Tickle"));
+        PointAt(Part("Tickle"));
+
+        string log = Console(() =>
+        {
+            Do("press 0");
+            for (int rub = 0; rub < 85; rub++)
+            {
+                Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", tickle.x + (rub % 2 == 0 ? 5 : -5), tickle.y));
+            }
+            Assert.Equal(State.Tickle2, StateOf());
+            Do("release 0", "wait 1");
+        });
+
+        Assert.DoesNotContain("error", log);
+        Assert.Equal(State.TickleEnd, StateOf());
     }
 
     [Fact]
