@@ -77,7 +77,7 @@ public class BallStateBehavior : StateMachineBehaviour
         
 
 
-        distanceJoint.anchor = (Vector2)(characterController.ballRoot.transform.localPosition + Vector3.left * 2);
+        distanceJoint.anchor = characterController.ballRoot.transform.localPosition + Vector3.left * 2;
     }
 
     // OnStateUpdate is called before OnStateUpdate is called on any state inside this state machine
@@ -92,10 +92,10 @@ public class BallStateBehavior : StateMachineBehaviour
         Vector2 mousePosition = characterController.mainCamera.ScreenToWorldPoint(Input.mousePosition);
         // The mouse point is converted into ballRoot local space because the bone's X and Y are
         // set in that space.
-        Vector2 localpositionCook = characterController.ballRoot.transform.InverseTransformPoint(mousePosition);
+        Vector2 localMousePosition = characterController.ballRoot.transform.InverseTransformPoint(mousePosition);
 
-        ballMoveBone.X = localpositionCook.x;
-        ballMoveBone.Y = localpositionCook.y;
+        ballMoveBone.X = localMousePosition.x;
+        ballMoveBone.Y = localMousePosition.y;
     }
 
     // OnStateExit is called before OnStateExit is called on any state inside this state machine
