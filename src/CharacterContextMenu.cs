@@ -108,7 +108,7 @@ public class CharacterContextMenu : MonoBehaviour
         // Position, rotation, velocity and state are captured from the old skin before the swap,
         // so the new skin takes over where the old one was.
         Rigidbody2D rb = activeSkin.GetComponent<Rigidbody2D>();
-        Transform sfxBox = activeSkin.transform;
+        Transform oldSkin = activeSkin.transform;
         CharacterManager.CharacterState state = activeSkin.GetComponent<CharacterManager>().currentState;
         foreach (Transform skin in transform)
         {
@@ -123,8 +123,8 @@ public class CharacterContextMenu : MonoBehaviour
                     // Uses the stored size with a default of 0.4, so a newly shown skin matches
                     // the other characters.
                     activeSkin.transform.localScale = new Vector3(1, 1, 1) * PlayerPrefs.GetFloat("CharacterSize", 0.4f);
-                    activeSkin.transform.position = sfxBox.position;
-                    activeSkin.transform.rotation = sfxBox.rotation;
+                    activeSkin.transform.position = oldSkin.position;
+                    activeSkin.transform.rotation = oldSkin.rotation;
                     activeSkin.GetComponent<Rigidbody2D>().velocity = rb.velocity;
                     activeSkin.GetComponent<CharacterManager>().ChangeState(state,true,false);
                 }
@@ -138,7 +138,7 @@ public class CharacterContextMenu : MonoBehaviour
     public void OnSkinSelected(string skinName)
     {
         Rigidbody2D rb = activeSkin.GetComponent<Rigidbody2D>();
-        Transform sfxBox = activeSkin.transform;
+        Transform oldSkin = activeSkin.transform;
         CharacterManager.CharacterState state = activeSkin.GetComponent<CharacterManager>().currentState;
         foreach (Transform skin in transform)
         {
@@ -151,8 +151,8 @@ public class CharacterContextMenu : MonoBehaviour
                     activeSkin = skinObj;
                     activeSkin.SetActive(true);
                     activeSkin.transform.localScale = new Vector3(1, 1, 1) * PlayerPrefs.GetFloat("CharacterSize", 0.4f);
-                    activeSkin.transform.position = sfxBox.position;
-                    activeSkin.transform.rotation = sfxBox.rotation;
+                    activeSkin.transform.position = oldSkin.position;
+                    activeSkin.transform.rotation = oldSkin.rotation;
                     activeSkin.GetComponent<Rigidbody2D>().velocity = rb.velocity;
                     activeSkin.GetComponent<CharacterManager>().ChangeState(state,true,false);
                 }
