@@ -70,16 +70,15 @@ public class UIManager : MonoBehaviour
     }
 
 
-    public void OnCharacterSizeChanged(float value)
+    public void OnCharacterSizeChanged(float size)
     {
-        float size = value;
         // Scales every "Player" child one level below each character root, whether that skin is
         // shown or hidden.
-        foreach (Transform roasterParent in characterAnchor.transform)
+        foreach (Transform character in characterAnchor.transform)
         {
-            foreach (Transform roaster in roasterParent)
+            foreach (Transform child in character)
             {
-                GameObject skin = roaster.gameObject;
+                GameObject skin = child.gameObject;
                 if (skin.CompareTag("Player"))
                 {
                     skin.transform.localScale = new Vector3(size, size, size);
@@ -96,9 +95,8 @@ public class UIManager : MonoBehaviour
         PlayerPrefs.SetFloat("CharacterSize", size);
     }
 
-    public void OnVolumeChanged(float value)
+    public void OnVolumeChanged(float volume)
     {
-        float volume = value;
         AudioListener.volume = volume;
         volumeText.text = volume.ToString("F2");
         PlayerPrefs.SetFloat("Volume1", volume);
