@@ -40,8 +40,6 @@ public class UIManager : MonoBehaviour
     {
         float characterSize = PlayerPrefs.GetFloat("CharacterSize", 0.4f);
         float volume = PlayerPrefs.GetFloat("Volume1", 0.5f);
-        int monitorIndex = PlayerPrefs.GetInt("Monitor", 0);
-        int characterIndex = PlayerPrefs.GetInt("Character", 0);
 
         // Monitor Dropdown 초기화
         monitorDropdown.ClearOptions();
