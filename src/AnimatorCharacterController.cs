@@ -325,10 +325,10 @@ public class AnimatorCharacterController : MonoBehaviour
 
     private void UpdateIdleState()
     {
-        var angle = 0f;
+        var targetAngle = 0f;
         // Any tilt beyond 2.5 degrees from upright sends the pet to Recovering, the same tolerance
         // Recovering uses to finish.
-        if (Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.z, angle)) > 2.5f)
+        if (Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.z, targetAngle)) > 2.5f)
         {
             ChangeState(CharacterState.Recovering);
         }
@@ -519,8 +519,8 @@ public class AnimatorCharacterController : MonoBehaviour
 
     private void UpdateRecoveringState()
     {
-        var angle = 0f;
-        var angleDelta = Mathf.DeltaAngle(transform.eulerAngles.z, angle);
+        var targetAngle = 0f;
+        var angleDelta = Mathf.DeltaAngle(transform.eulerAngles.z, targetAngle);
         // Torque is proportional to the remaining angle and to the frame's time, e.g. 90 degrees ×
         // 35 × scale 1 × 0.02 = 63 in a 0.02 s frame, and shrinks as the pet nears upright.
         rb.AddTorque(angleDelta * recoveryBaseTorque * gameObject.transform.localScale.z * Time.deltaTime);
