@@ -462,7 +462,7 @@ public class AnimatorCharacterController : MonoBehaviour
         rb.freezeRotation = true;
         // Within 1 unit of the pointer horizontally the pet stops and goes Idle, which unfreezes
         // the rotation; velocity below is then written as zero.
-        if (System.MathF.Abs(mousePosition.x - rb.position.x) < 1f)
+        if (Mathf.Abs(mousePosition.x - rb.position.x) < 1f)
         {
             directionToMouse.x = 0;
             ChangeState(CharacterState.Idle);
