@@ -271,25 +271,25 @@ public class AnimatorCharacterController : MonoBehaviour
                 break;
             case CharacterState.Ball:
                 FirstBallState();
-                SetRandomAnimation("Touch_Idle");
+                SetAnimation("Touch_Idle");
                 PlaySFX(ballSFX);
                 break;
             case CharacterState.BallEnd:
-                SetRandomAnimation("Touch_End");
+                SetAnimation("Touch_End");
                 PlaySFX(ballEndSFX);
                 PlayRandomVoice(ballEndSounds);
                 break;
             case CharacterState.Pat:
-                SetRandomAnimation("Pat_Idle");
+                SetAnimation("Pat_Idle");
                 PlaySFX(patSFX);
                 break;
             case CharacterState.PatEnd:
-                SetRandomAnimation("Pat_End");
+                SetAnimation("Pat_End");
                 PlaySFX(patEndSFX);
                 PlayRandomVoice(patEndSounds);
                 break;
             case CharacterState.Smash:
-                SetRandomAnimation("Smash_End_1");
+                SetAnimation("Smash_End_1");
                 smashCounter++;
                 // The first nine smashes in a run use smash1SFX, the tenth onward smash2SFX;
                 // SmashEnd resets the count.
@@ -305,20 +305,20 @@ public class AnimatorCharacterController : MonoBehaviour
                 break;
             case CharacterState.SmashEnd:
                 smashCounter = 0;
-                SetRandomAnimation("Smash_End_2");
+                SetAnimation("Smash_End_2");
                 PlayRandomVoice(smashEndSounds);
                 break;
             case CharacterState.Tickle1:
-                SetRandomAnimation("Tickle_Idle_1");
+                SetAnimation("Tickle_Idle_1");
                 PlaySFX(tickleSFX);
                 PlayRandomVoice(tickle1Sounds);
                 break;
             case CharacterState.Tickle2:
-                SetRandomAnimation("Tickle_Idle_2");
+                SetAnimation("Tickle_Idle_2");
                 PlayRandomVoice(tickle2Sounds);
                 break;
             case CharacterState.TickleEnd:
-                SetRandomAnimation("Tickle_End");
+                SetAnimation("Tickle_End");
                 break;
         }
     }
@@ -652,7 +652,7 @@ public class AnimatorCharacterController : MonoBehaviour
     private void UpdateTickleEndState()
     {
     }
-    private void SetRandomAnimation(AnimationReferenceAsset animation)
+    private void SetAnimation(AnimationReferenceAsset animation)
     {
         // Animations present in the in-game skeleton play there; any other name falls back to the
         // standing skeleton, and only the chosen one's renderer stays visible.
@@ -687,7 +687,7 @@ public class AnimatorCharacterController : MonoBehaviour
         }
     }
 
-    private void SetRandomAnimation(string animationName)
+    private void SetAnimation(string animationName)
     {
         if (skeletonAnimationInGame.skeleton.Data.FindAnimation(animationName) != null)
         {

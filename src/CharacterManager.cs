@@ -294,25 +294,25 @@ public class CharacterManager : MonoBehaviour
                 break;
             case CharacterState.Ball:
                 FirstBallState();
-                SetRandomAnimation("Touch_Idle");
+                SetAnimation("Touch_Idle");
                 PlaySFX(ballSFX);
                 break;
             case CharacterState.BallEnd:
-                SetRandomAnimation("Touch_End");
+                SetAnimation("Touch_End");
                 PlaySFX(ballEndSFX);
                 PlayRandomVoice(ballEndSounds, false);
                 break;
             case CharacterState.Pat:
-                SetRandomAnimation("Pat_Idle");
+                SetAnimation("Pat_Idle");
                 PlaySFX(patSFX);
                 break;
             case CharacterState.PatEnd:
-                SetRandomAnimation("Pat_End");
+                SetAnimation("Pat_End");
                 PlaySFX(patEndSFX);
                 PlayRandomVoice(patEndSounds, false);
                 break;
             case CharacterState.Smash:
-                SetRandomAnimation("Smash_End_1");
+                SetAnimation("Smash_End_1");
                 // The counter grows on each Smash entry and resets only in SmashEnd. From the 10th
                 // consecutive smash on, smash2SFX plays instead.
                 smashCounter++;
@@ -329,20 +329,20 @@ public class CharacterManager : MonoBehaviour
                 break;
             case CharacterState.SmashEnd:
                 smashCounter = 0;
-                SetRandomAnimation("Smash_End_2");
+                SetAnimation("Smash_End_2");
                 PlayRandomVoice(smashEndSounds, false);
                 break;
             case CharacterState.Tickle1:
-                SetRandomAnimation("Tickle_Idle_1");
+                SetAnimation("Tickle_Idle_1");
                 PlaySFX(tickleSFX);
                 PlayRandomVoice(tickle1Sounds, false);
                 break;
             case CharacterState.Tickle2:
-                SetRandomAnimation("Tickle_Idle_2");
+                SetAnimation("Tickle_Idle_2");
                 PlayRandomVoice(tickle2Sounds, false);
                 break;
             case CharacterState.TickleEnd:
-                SetRandomAnimation("Tickle_End");
+                SetAnimation("Tickle_End");
                 break;
         }
     }
@@ -859,7 +859,7 @@ public class CharacterManager : MonoBehaviour
     /// skeleton plays it, and only the skeleton chosen is rendered. Animations always loop on track
     /// 0.
     /// </summary>
-    void SetRandomAnimation(AnimationReferenceAsset animation)
+    void SetAnimation(AnimationReferenceAsset animation)
     {
         if (skeletonAnimationInGame.skeleton.Data.FindAnimation(animation.name) != null)
         {
@@ -895,7 +895,7 @@ public class CharacterManager : MonoBehaviour
         }
     }
 
-    void SetRandomAnimation(string animationName)
+    void SetAnimation(string animationName)
     {
         if (skeletonAnimationInGame.skeleton.Data.FindAnimation(animationName) != null)
         {
